@@ -1,0 +1,10 @@
+/*
+ * Lists the ways a player customization item can be acquired.
+ */
+namespace SYVOLIX.Player {
+	public enum AcqType {
+		Purchase,
+		Video,
+		Achievement
+	}
+}
