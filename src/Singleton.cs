@@ -5,7 +5,7 @@
  */
 using UnityEngine;
 
-public class Singleton<Instance> : MonoBehaviour where Instance : Singleton<Instance>
+public class Singleton<T> : MonoBehaviour where T : Singleton<T>
 {
     /// <summary>
     /// Is the class be persistant when level loaded?
@@ -14,13 +14,15 @@ public class Singleton<Instance> : MonoBehaviour where Instance : Singleton<Inst
     /// <summary>
     /// The instance.
     /// </summary>
-    public static Instance instance;
+    public static T instance;
+
+    public static T Instance { get { return instance; } }
 
     protected virtual void Awake ()
     {
         if (isPersistant) {
             if (!instance)
-                instance = this as Instance;
+                instance = this as T;
             else
                 DestroyObject (this.gameObject);
             // make the game object it's attached to persist over scene loads
@@ -28,7 +30,7 @@ public class Singleton<Instance> : MonoBehaviour where Instance : Singleton<Inst
                 DontDestroyOnLoad (this.gameObject);
             }
         } else {
-            instance = this as Instance;
+            instance = this as T;
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using SYVOLIX.IAP;
 using GoogleMobileAds.Api;
 using UnityEngine.UI;
 using System.Text;

@@ -10,7 +10,7 @@ namespace SYVOLIX
 
         /// <summary>
         /// Runs at most once per process. On a first run it starts unauthenticated and records
-        /// FIRST, so later launches take the FIRST branch.
+        /// Anonymous, so later launches take the Anonymous branch.
         /// </summary>
         public static void Init()
         {
@@ -23,7 +23,7 @@ namespace SYVOLIX
             {
                 // 미인증으로 시작
                 StatusManager.instance.RaiseOnAuthDone();
-                PlayerPrefs.SetInt(CommonKey.AuthMethod, (int)AuthMethod.FIRST);
+                PlayerPrefs.SetInt(CommonKey.AuthMethod, (int)AuthMethod.Anonymous);
                 PlayerPrefs.Save();
                 authenticated = true;
             }
@@ -31,16 +31,16 @@ namespace SYVOLIX
             {
                 switch (PlayerPrefs.GetInt(CommonKey.AuthMethod))
                 {
-                    // NO never raises OnAuthDone, so listeners such as the ad counter fetch do not
+                    // None never raises OnAuthDone, so listeners such as the ad counter fetch do not
                     // run on this path.
-                    case (int)AuthMethod.NO:
+                    case (int)AuthMethod.None:
                         // 미인증으로 시작
                         break;
-                    case (int)AuthMethod.FIRST:
+                    case (int)AuthMethod.Anonymous:
                         // 미인증으로 시작
                         StatusManager.instance.RaiseOnAuthDone();
                         break;
-                    case (int)AuthMethod.GOOGLE:
+                    case (int)AuthMethod.Google:
                         // 자동인증 또는 강제인증 후 결과 송출
                         GPGSManager.instance.Authenticate(null);
                         break;

@@ -60,7 +60,7 @@ namespace SYVOLIX
 
                 // 데이터 리셋
                 PlayerPrefs.DeleteAll();
-                PlayerPrefs.SetInt(CommonKey.AuthMethod, (int)AuthMethod.FIRST);
+                PlayerPrefs.SetInt(CommonKey.AuthMethod, (int)AuthMethod.Anonymous);
                 PlayerPrefs.Save();
 
                 // Make new user data

@@ -15,7 +15,8 @@ public enum GameState
 public enum GameMode
 {
     NORMAL,
-    HARD
+    HARD,
+    Challenge
 }
 
 public enum UserKey
@@ -55,16 +56,6 @@ public enum Volume {
 	Mute
 }
 
-public enum Screens {
-	NAVIGATION,
-	BALANCE,
-	START,
-	CUSTOM,
-	GIFT,
-	IAP,
-	CREDITS,
-	INSTRUCTION,
-	GAMEOVER,
-	NONE
+public enum Alerts {
 }
 }

@@ -21,7 +21,7 @@ namespace SYVOLIX
         {
             switch(image)
             {
-                case ImageComponent.LOGO:
+                case ImageComponent.GAMETITLE:
                     {
                         if (Language == SystemLanguage.Korean)
                         {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SYVOLIX.IAP;
 
 namespace SYVOLIX.GUI
 {

@@ -45,9 +45,9 @@ namespace SYVOLIX.Player
             transform.position = new Vector3(playerPos.x, playerPos.y + 2f, playerPos.z);
 
             sprite.enabled = true;
-            // Plays only when the volume is On, unlike Player.PlayTouchSfx, which plays for
+            // Plays only when the volume is Unmute, unlike Player.PlayTouchSfx, which plays for
             // anything but Mute.
-            if (AudioSettings.Volume == Volume.On)
+            if (AudioSettings.Volume == Volume.Unmute)
             {
                 sfx.Play();
             }

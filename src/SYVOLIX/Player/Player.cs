@@ -517,7 +517,7 @@ namespace SYVOLIX.Player
 
         void PlayJumpSfx()
         {
-            if (AudioSettings.Volume == Volume.On)
+            if (AudioSettings.Volume == Volume.Unmute)
             {
                 jumpSfx.Play();
             }
