@@ -297,8 +297,14 @@ namespace UnityEngine
     public class Transform : Component
     {
         internal Transform parentField;
-        internal readonly List<Transform> children = new List<Transform>();
+        internal List<Transform> children = new List<Transform>();
         private Quaternion rotationField = Quaternion.identity;
+
+        internal override void ResetEngineState()
+        {
+            parentField = null;
+            children = new List<Transform>();
+        }
 
         public Vector3 localPosition { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;

@@ -73,16 +73,16 @@ namespace SYVOLIX.GUI
 
         private void CheckVideoCount()
         {
-            // While gold ads remain, the button is re-enabled straight away and no countdown
+            // While gifts remain, the button is re-enabled straight away and no countdown
             // starts.
-            if (AdManager.instance.GoldAdCount > 0)
+            if (AdManager.instance.GiftAdCount > 0)
             {
                 button.interactable = true;
                 trigger.enabled = true;
                 timer.text = string.Empty;
                 return;
             }
-            timeRemaining = AdManager.instance.GoldAdRemainingTime;
+            timeRemaining = AdManager.instance.GiftAdRemainingTime;
             button.interactable = false;
             trigger.enabled = false;
             isLimitTimeRemaining = true;

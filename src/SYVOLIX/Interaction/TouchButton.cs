@@ -22,7 +22,6 @@ namespace SYVOLIX.Interaction
         {
             Player.Player.Touchable += SetTouchable;
             GameManager.InitGame += DisableGiftButton;
-            GameManager.OnGameStarted += DisableGiftButton;
             SYVOLIX.Player.Player.GiftTouchDone += DisableGiftButton;
             PanelGift.GiftPanelClosed += DisableGiftButton;
             PanelGift.GiftPanelOpened += EnableGiftButton;
