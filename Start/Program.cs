@@ -5,6 +5,7 @@
 using System;
 using System.Linq;
 using SYVOLIX;
+using SYVOLIX.GUI;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -113,7 +114,7 @@ public static class Program
     private static void Look()
     {
         foreach (var text in new[] { Scene.Score, Scene.Gold }.SelectMany(t => t.transform.root.GetComponentsInChildren<Text>())
-            .Where(t => t.enabled && t.text != ""))
+            .Where(t => t.enabled && t.text != "" && t.GetComponentInParent<CustomElement>() == null))
             Console.WriteLine($"  {text.transform.parent.name}/{text.name}: {text.text.Replace("\n", " ")}");
         foreach (var tile in Scene.Tiles.Where(t => t.gameObject.activeInHierarchy))
             Console.WriteLine($"  avatar {tile.Index}: {(tile.LockedMask.enabled ? "locked " + tile.PriceText.text : "owned")}"

@@ -93,8 +93,6 @@ namespace SYVOLIX
                 PanelNewAvatar.OpenDelay = 0f;
                 unlockedPanel.SetActive(true);
 
-                // The report must run before the key is saved below, because the sync methods
-                // return early once the key exists.
                 SyncAchvUnlockedTen();
 
                 PlayerPrefs.SetInt(CommonKey.UnlockedTen, 1);
@@ -104,12 +102,10 @@ namespace SYVOLIX
 
         private void SyncAchvUnlockedTen()
         {
-            // The key check comes after the threshold so a player below 10 unlocks never reports,
-            // even on a fresh install.
+            // Every sync past the threshold reports again, so an unlock made while signed out is
+            // sent at a later sign-in.
             if (StatusManager.instance.UnlockCount >= 10)
             {
-                if (PlayerPrefs.HasKey(CommonKey.UnlockedTen)) { return; }
-
                 if (GPGSManager.instance.Authenticated)
                     Social.ReportProgress(SocialId.AchvUnlockedTen, 100, (bool success) => { });
             }
@@ -139,8 +135,6 @@ namespace SYVOLIX
         {
             if (StatusManager.instance.DeathCount >= 1)
             {
-                if (PlayerPrefs.HasKey(CommonKey.FirstDeath)) { return; }
-
                 if (GPGSManager.instance.Authenticated)
                     Social.ReportProgress(SocialId.AchvFirstDeath, 100, (bool success) => { });
             }
@@ -176,8 +170,6 @@ namespace SYVOLIX
         {
             if (StatusManager.instance.DeathCount >= 100)
             {
-                if (PlayerPrefs.HasKey(CommonKey.HundredDeath)) { return; }
-
                 if (GPGSManager.instance.Authenticated)
                     Social.ReportProgress(SocialId.AchvHundredDeath, 100, (bool success) => { });
             }
@@ -207,12 +199,12 @@ namespace SYVOLIX
         }
 
         /// <summary>
-        /// This sync has no threshold check; it relies on the key being absent until
-        /// AchvDoubleSeven has reported and saved it.
+        /// Reports once the best score has reached 77, so one reached while signed out is sent at
+        /// a later sign-in.
         /// </summary>
         public void SyncAchvDoubleSeven()
         {
-            if (PlayerPrefs.HasKey(CommonKey.DoubleSeven))
+            if (StatusManager.instance.HighScore < 77)
                 return;
 
             if (GPGSManager.instance.Authenticated)
@@ -236,12 +228,12 @@ namespace SYVOLIX
         }
 
         /// <summary>
-        /// With no count check, a pending SyncAchv call could report this achievement before ten
-        /// ads were watched.
+        /// Reports once ten ads were watched, so the tenth watched while signed out is sent at a
+        /// later sign-in.
         /// </summary>
         public void SyncAchvTenTimesWatched()
         {
-            if (PlayerPrefs.HasKey(CommonKey.TenTimesWatched))
+            if (StatusManager.instance.AdWatchedCount < 10)
                 return;
 
             if (GPGSManager.instance.Authenticated)
@@ -266,7 +258,7 @@ namespace SYVOLIX
 
         private void SyncAchvTenTimesRcved()
         {
-            if (PlayerPrefs.HasKey(CommonKey.TenTimesRcved))
+            if (StatusManager.instance.GiftReceivedCount < 10)
                 return;
 
             if (GPGSManager.instance.Authenticated)
