@@ -43,7 +43,7 @@ public static class Program
         Console.WriteLine("quit");
     }
 
-    private static bool Do(string line)
+    public static bool Do(string line)
     {
         var words = line.Split(' ');
         switch (line)
@@ -97,7 +97,7 @@ public static class Program
         button.onClick.Invoke();
     }
 
-    private static void Run(float seconds)
+    public static void Run(float seconds)
     {
         for (float t = 0; t < seconds && !Host.QuitRequested; t += Frame)
             Host.Step(Frame);

@@ -27,7 +27,7 @@ public class BinarySerializer
         BinaryFormatter ins = new BinaryFormatter();
         // Deserialization only resolves types that the binder accepts; any other type throws a
         // SerializationException.
-        ins.Binder = new RestrictedBinder(typeof(T).Assembly);
+        ins.Binder = new RestrictedBinder(typeof(BinarySerializer).Assembly);
         ms.Write( data , 0 , data.Length );
         ms.Position = 0;
         ms.Seek( 0 , SeekOrigin.Begin );
