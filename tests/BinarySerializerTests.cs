@@ -19,3 +19,20 @@ public class BinarySerializerTests
         Assert.Throws<SerializationException>(() => BinarySerializer.Deserialize<Dictionary<int, Uri>>(bytes));
     }
 }
+
+public class BinarySerializerTypes
+{
+    [Fact]
+    public void AllowsSystemCollectionsOfAllowedTypes()
+    {
+        var data = new Dictionary<string, DateTime[]> { ["saved"] = new[] { new DateTime(2020, 1, 2) } };
+        Assert.Equal(data["saved"], BinarySerializer.Deserialize<Dictionary<string, DateTime[]>>(BinarySerializer.Serialize(data))["saved"]);
+    }
+
+    [Fact]
+    public void RefusesACoreLibraryTypeOutsideTheAllowedFew()
+    {
+        var bytes = BinarySerializer.Serialize(new Dictionary<int, Version> { [1] = new Version(1, 2) });
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => BinarySerializer.Deserialize<Dictionary<int, Version>>(bytes));
+    }
+}
