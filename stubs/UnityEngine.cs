@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) => o is not null && !o.destroyed;
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
-
         /// <summary>Copies the object with its children and components; references that point
         /// inside the original point into the copy.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
@@ -316,8 +314,6 @@ namespace UnityEngine
         }
 
         public Transform root => parentField == null ? this : parentField.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         public Vector3 position
         {
