@@ -419,6 +419,8 @@ namespace UnityEngine
         {
             Time.deltaTime = dt;
             Time.time += dt;
+            var due = later;
+            later = new List<Action>();
             foreach (var mb in Behaviours.ToList())
                 if (mb.awakened && !mb.started && mb.isActiveAndEnabled)
                 {
@@ -446,12 +448,10 @@ namespace UnityEngine
             }
             Coroutines.RemoveAll(c => c.done);
             Frame?.Invoke(dt);
-            var due = later;
-            later = new List<Action>();
             foreach (var action in due) action();
         }
 
-        /// <summary>Runs an action at the end of the next frame, as a service's answer.</summary>
+        /// <summary>Runs an action at the end of the frame after this one, as a service's answer.</summary>
         internal static void Later(Action action) => later.Add(action);
 
         internal static void Advance(Coroutine co)

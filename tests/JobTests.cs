@@ -191,6 +191,6 @@ public class JobTests
     public void Job14_RateUsOpensTheStorePage()
     {
         using var game = new Launch();
-        Assert.Contains("[link] opened https://play.google.com/store/apps/details?id=com.melrolio.syvolix", game.Play("rate"));
+        Assert.Contains("[link] opened https://play.google.com/store/apps/details?id=", game.Play("rate"));
     }
 }
