@@ -37,23 +37,17 @@ namespace UnityEngine
             return (T)map[original];
         }
 
+        /// <summary>Destroys a game object with its children; the scripts destroy no single
+        /// component.</summary>
         public static void Destroy(Object o)
         {
-            if (o is GameObject go)
-            {
-                bool was = go.activeInHierarchy;
-                go.activeSelfField = false;
-                if (was) Host.Deactivate(go);
-                go.transform.Attach(null);
-                Host.Roots.Remove(go);
-                go.MarkDestroyed();
-            }
-            else if (o is Component c)
-            {
-                if (c is Behaviour b) b.enabled = false;
-                c.gameObject.components.Remove(c);
-                c.destroyed = true;
-            }
+            var go = (GameObject)o;
+            bool was = go.activeInHierarchy;
+            go.activeSelfField = false;
+            if (was) Host.Deactivate(go);
+            go.transform.Attach(null);
+            Host.Roots.Remove(go);
+            go.MarkDestroyed();
         }
 
         public static void DestroyObject(Object o) => Destroy(o);
