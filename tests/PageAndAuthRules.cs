@@ -10,6 +10,7 @@ public class PageAndAuthRules
     {
         using var game = new Launch();
         var output = game.Play("open custom, back, look, back, look");
+        Assert.Equal("instruction", Field(Status(output)[2], "page"));
         var looks = output.Split("page=");
         Assert.Contains("Instruction/Text: How to Play", looks[3]);
         Assert.DoesNotContain("Custom/Title", looks[3]);

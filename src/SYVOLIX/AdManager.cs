@@ -353,14 +353,13 @@ namespace SYVOLIX
             // 리소스 프리
             rewardBasedVideo.OnAdRewarded -= AdHasFinished;
             rewardBasedVideo.OnAdClosed -= LoadRewardedVideo;
+            rewardBasedVideo.OnAdClosed -= AdHasCanceled;
 
             AdRequest request = new AdRequest.Builder().Build();
             rewardBasedVideo.LoadAd(request, admobRewardedId);
 
             rewardBasedVideo.OnAdRewarded += AdHasFinished;
             rewardBasedVideo.OnAdClosed += LoadRewardedVideo;
-            // AdHasCanceled is added without a matching removal above, so each reload adds one
-            // more copy of it.
             rewardBasedVideo.OnAdClosed += AdHasCanceled;
         }
 

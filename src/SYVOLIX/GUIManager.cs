@@ -176,7 +176,7 @@ namespace SYVOLIX
                 }
 
                 mainScreens[currentlyOpenedScreens.Pop()].SetActive(false);
-                currentScreen = Screens.NONE;
+                currentScreen = currentlyOpenedScreens.Count > 0 ? currentlyOpenedScreens.Peek() : Screens.NONE;
             }
         }
 

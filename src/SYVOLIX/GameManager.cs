@@ -56,15 +56,14 @@ namespace SYVOLIX
 
         private void OnEnable()
         {
-            // These read the static events' current invocation lists when this component is
-            // enabled; a handler subscribed after this point is not captured, and a challenge
-            // event with no subscribers at that moment is stored as null.
-            events.Add(UpscaleCharacter);
-            events.Add(DownscaleCharacter);
-            events.Add(FlickerCharacter);
-            events.Add(UpscaleGravity);
-            events.Add(ReverseCamera);
-            events.Add(ReverseDirection);
+            // Each entry reads its static event when it is raised, so handlers subscribed after
+            // this point are reached too, and an event with no subscribers does nothing.
+            events.Add((value, del) => UpscaleCharacter?.Invoke(value, del));
+            events.Add((value, del) => DownscaleCharacter?.Invoke(value, del));
+            events.Add((value, del) => FlickerCharacter?.Invoke(value, del));
+            events.Add((value, del) => UpscaleGravity?.Invoke(value, del));
+            events.Add((value, del) => ReverseCamera?.Invoke(value, del));
+            events.Add((value, del) => ReverseDirection?.Invoke(value, del));
             
             // Must stay in the same order as the events list, since DoChallenging picks one index
             // for both lists.
