@@ -1,8 +1,8 @@
 /*
  * Stand-in for the DOTween tweening library (DG.Tweening): the calls the game's scripts make. A
  * tween runs on the engine's clock for its duration, leaves its target at the end value, then
- * calls OnComplete. A sequence runs its parts one after another; parts appended after it has run
- * out start it again.
+ * calls OnComplete. A sequence starts on the frame after it is made and runs its parts one after
+ * another; once it has started or been killed it takes no more parts, and a finished one is killed.
  */
 using System;
 using System.Collections.Generic;
@@ -21,7 +21,6 @@ namespace DG.Tweening
         internal TweenCallback onComplete;
         internal object target;
         internal bool killed;
-        internal bool nested;
 
         /// <summary>Moves the tween on by dt seconds; true once it has reached its end.</summary>
         internal abstract bool Advance(float dt);
@@ -62,19 +61,19 @@ namespace DG.Tweening
     public sealed class Sequence : Tween
     {
         private readonly List<Tween> parts = new List<Tween>();
+        private bool started;
 
         public Sequence Append(Tween t)
         {
+            if (started || killed) return this;
             DOTween.running.Remove(t);
-            t.nested = true;
             parts.Add(t);
-            killed = false;
-            if (!nested && !DOTween.running.Contains(this)) DOTween.running.Add(this);
             return this;
         }
 
         internal override bool Advance(float dt)
         {
+            started = true;
             while (parts.Count > 0)
             {
                 var part = parts[0];
@@ -100,7 +99,12 @@ namespace DG.Tweening
 
         public static void Init() { }
 
-        public static Sequence Sequence() => new Sequence();
+        public static Sequence Sequence()
+        {
+            var seq = new Sequence();
+            running.Add(seq);
+            return seq;
+        }
 
         internal static Tweener Add(object target, float duration, Func<Action<float>> begin)
         {
@@ -109,12 +113,7 @@ namespace DG.Tweening
             return t;
         }
 
-        internal static Sequence Wrap(Tween t)
-        {
-            var seq = new Sequence();
-            seq.Append(t);
-            return seq;
-        }
+        internal static Sequence Wrap(Tween t) => Sequence().Append(t);
 
         internal static void KillTarget(object target)
         {
@@ -127,6 +126,7 @@ namespace DG.Tweening
             {
                 if (t.killed || !running.Contains(t) || !t.Advance(dt)) continue;
                 running.Remove(t);
+                t.killed = true;
                 t.onComplete?.Invoke();
             }
         }

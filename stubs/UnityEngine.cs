@@ -37,14 +37,16 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        /// <summary>Destroys a game object with its children; the scripts destroy no single
-        /// component.</summary>
+        /// <summary>Destroys a game object with its children and sends OnDestroy to their awakened
+        /// scripts; the scripts destroy no single component.</summary>
         public static void Destroy(Object o)
         {
             var go = (GameObject)o;
             bool was = go.activeInHierarchy;
             go.activeSelfField = false;
             if (was) Host.Deactivate(go);
+            foreach (var mb in go.Subtree().SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(mb => mb.awakened).ToList())
+                Host.Call(mb, "OnDestroy");
             go.transform.Attach(null);
             Host.Roots.Remove(go);
             go.MarkDestroyed();
