@@ -29,8 +29,18 @@ namespace SYVOLIX.GUI
             CanvasGame.DisableAlert += HideAlert;
         }
 
+        private void OnDisable()
+        {
+            GameManager.InitGame -= HideAlert;
+            GameManager.OnGameEnded -= HideAlert;
+            CanvasGame.EnableAlert -= ShowAlert;
+            CanvasGame.DisableAlert -= HideAlert;
+        }
+
         void ShowAlert()
         {
+            // Stops a fade-out still running, whose completion would hide the image again.
+            image.DOKill();
             image.enabled = true;
             image.color = tColor;
             effect.Play();

@@ -55,6 +55,7 @@ namespace SYVOLIX.GUI
 
         private void OnDisable()
         {
+            AdManager.AfterGoldAdPlayed -= CheckVideoCount;
             StopAllCoroutines();
         }
         #endregion
@@ -108,6 +109,8 @@ namespace SYVOLIX.GUI
         /// <param name="value">직전 트윈이 확대였는지 여부</param>
         private void ScaleRect(bool value = true)
         {
+            // Ends a pulse chain that is already running, so only one drives the scale.
+            rect.DOKill();
             value = !value;
             if (value == true)
             {

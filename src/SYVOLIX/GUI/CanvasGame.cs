@@ -54,6 +54,21 @@ namespace SYVOLIX.GUI
             GameManager.ShakeCamera += SetAlertImage;
             GameManager.ReverseDirection += SetAlertImage;
         }
+
+        private void OnDisable()
+        {
+            GameManager.OnScoreUpdated -= UpdateScore;
+            GameManager.InitGame -= InitScore;
+
+            GameManager.UpscaleCharacter -= SetAlertImage;
+            GameManager.DownscaleCharacter -= SetAlertImage;
+            GameManager.FlickerCharacter -= SetAlertImage;
+            GameManager.UpscaleGravity -= SetAlertImage;
+            GameManager.ScatterFireworks -= SetAlertImage;
+            GameManager.ReverseCamera -= SetAlertImage;
+            GameManager.ShakeCamera -= SetAlertImage;
+            GameManager.ReverseDirection -= SetAlertImage;
+        }
         #endregion
 
         /// <summary>

@@ -76,9 +76,14 @@ namespace SYVOLIX.GUI
         #region Monobehaviour
         private void Awake()
         {
-            // Subscribed in Awake and never removed, so the handler stays on the static event
-            // after this tile is destroyed.
+            // Subscribed in Awake, so a hidden tile still follows unlocks; removed when the tile
+            // is destroyed.
             PanelCustom.AvatarUnlocked += this.OnUnlocked;
+        }
+
+        private void OnDestroy()
+        {
+            PanelCustom.AvatarUnlocked -= this.OnUnlocked;
         }
 
         private void Start()

@@ -40,6 +40,12 @@ namespace SYVOLIX.GUI
             PanelCustom.AvatarPurchased += ScaleBody;
         }
 
+        private void OnDestroy()
+        {
+            PanelCustom.AvatarChanged -= ScaleBody;
+            PanelCustom.AvatarPurchased -= ScaleBody;
+        }
+
         private void OnEnable()
         {
             StartCoroutine(DOScaleMask());
@@ -112,6 +118,9 @@ namespace SYVOLIX.GUI
         {
             if (this.index == index)
             {
+                // Ends the running loop first, so the pulse and the loop it restarts are the only
+                // chain on the rect.
+                bodyRect.DOKill();
                 bodyRect.DOScale(1.05f, .5f).OnComplete(delegate { ScaleBody(); });
             }
         }

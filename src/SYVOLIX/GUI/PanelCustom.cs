@@ -60,8 +60,13 @@ namespace SYVOLIX.GUI
         private void Awake()
         {
             // Subscribed in Awake rather than OnEnable, so the panel also reacts to video plays
-            // while it is inactive, and is never unsubscribed here.
+            // while it is inactive; removed when the panel is destroyed.
             AdManager.AfterVidAvtPlayed += CheckVideoCount;
+        }
+
+        private void OnDestroy()
+        {
+            AdManager.AfterVidAvtPlayed -= CheckVideoCount;
         }
 
         void OnEnable()

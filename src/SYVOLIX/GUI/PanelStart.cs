@@ -42,9 +42,21 @@ namespace SYVOLIX.GUI
         protected override void OnEnable()
         {
             base.OnEnable();
+            // The page is hidden during a round and shown again by InitGame, so the handlers stay
+            // while it is hidden; removing them first keeps one of each across enables.
+            GameManager.InitGame -= DOCircleGradient;
+            GameManager.InitGame -= DOArrowGradient;
+            GameManager.OnGameStarted -= KillSequence;
             GameManager.InitGame += DOCircleGradient;
             GameManager.InitGame += DOArrowGradient;
             GameManager.OnGameStarted += KillSequence;
+        }
+
+        private void OnDestroy()
+        {
+            GameManager.InitGame -= DOCircleGradient;
+            GameManager.InitGame -= DOArrowGradient;
+            GameManager.OnGameStarted -= KillSequence;
         }
 
         private void DOCircleGradient()
@@ -57,7 +69,10 @@ namespace SYVOLIX.GUI
                 circleCount = 0;
             }
             // One step lasts 30 s: 15 s across the gradient, then 15 s to the start of the next
-            // gradient. Completion appends the next step.
+            // gradient. Completion starts the next step in a new sequence, since a sequence that
+            // has started or been killed takes no more parts.
+            circleSeq.Kill();
+            circleSeq = DOTween.Sequence();
             circleSeq.Append(circle.DOGradientColor(gradients[circleCount++], 15f).Append(circle.DOColor(gradients[circleCount].colorKeys[0].color,15f))
                 .OnComplete( () =>
                 {
@@ -72,6 +87,8 @@ namespace SYVOLIX.GUI
             {
                 arrowCount = 0;
             }
+            arrowSeq.Kill();
+            arrowSeq = DOTween.Sequence();
             arrowSeq.Append(arrow.DOGradientColor(gradients[arrowCount++], 15f).Append(arrow.DOColor(gradients[arrowCount].colorKeys[0].color, 15f))
                 .OnComplete(() =>
                 {

@@ -33,8 +33,16 @@ namespace SYVOLIX.GUI
 
         private void OnEnable()
         {
+            // The handler stays while the page is hidden during the gift, whose end raises the
+            // event; removing it first keeps one across enables.
+            AdManager.AfterGiftEventDone -= CheckVideoCount;
             AdManager.AfterGiftEventDone += CheckVideoCount;
             InitTimer();
+        }
+
+        private void OnDestroy()
+        {
+            AdManager.AfterGiftEventDone -= CheckVideoCount;
         }
     
         private void InitTimer()
