@@ -26,6 +26,13 @@ namespace SYVOLIX.Interaction
             GameManager.InitGame += InitCamera;
         }
 
+        private void OnDisable()
+        {
+            Player.Player.OnCollided -= QuiverCamera;
+            GameManager.ShakeCamera -= ShakeCamera;
+            GameManager.InitGame -= InitCamera;
+        }
+
         private void QuiverCamera()
         {
             // The collision quiver is skipped while the long event shake runs so the two tweens

@@ -31,6 +31,12 @@ namespace SYVOLIX.Interaction
             GameManager.InitGame += InitCamera;
         }
 
+        private void OnDisable()
+        {
+            GameManager.ReverseCamera -= ReverseCamera;
+            GameManager.InitGame -= InitCamera;
+        }
+
         private void DoZoomAndFix(bool value, GameManager.ChallengeEvent del)
         {
             if (value)

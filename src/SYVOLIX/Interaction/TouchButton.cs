@@ -28,6 +28,16 @@ namespace SYVOLIX.Interaction
             PanelGift.GiftAdFinished += EnableGiftButton;
         }
 
+        private void OnDisable()
+        {
+            Player.Player.Touchable -= SetTouchable;
+            GameManager.InitGame -= DisableGiftButton;
+            SYVOLIX.Player.Player.GiftTouchDone -= DisableGiftButton;
+            PanelGift.GiftPanelClosed -= DisableGiftButton;
+            PanelGift.GiftPanelOpened -= EnableGiftButton;
+            PanelGift.GiftAdFinished -= EnableGiftButton;
+        }
+
         public void OnButtonClick()
         {
             if (GameManager.instance.GameState != GameState.Playing)

@@ -30,6 +30,18 @@ namespace SYVOLIX.Player
             GameManager.OnGameStarted += RevertSprite;
         }
 
+        private void OnDisable()
+        {
+            StatusManager.OnAuthDone -= Init;
+            PanelCustom.AvatarPurchased -= ChangeSprite;
+            PanelCustom.AvatarChanged -= ChangeSprite;
+            Player.GiftTouchDone -= GiftDone;
+            PanelGift.GiftAdFinished -= RevertSprite;
+            PanelGift.GiftPanelClosed -= RevertSprite;
+            GameManager.InitGame -= RevertSprite;
+            GameManager.OnGameStarted -= RevertSprite;
+        }
+
         private void Init()
         {
             var avatars = AvatarContainer.instance.Avatars;

@@ -46,9 +46,21 @@ namespace SYVOLIX.Player
             GameManager.OnGameEnded += EnableEffects;
         }
 
+        private void OnDestroy()
+        {
+            GameManager.InitGame -= InitEffects;
+            GameManager.OnGameEnded -= EnableEffects;
+        }
+
         void InitEffects()
         {
             isEnabled = false;
+
+            // Stops the last round's tweens, which run for up to 3 seconds after the game ends.
+            bar.transform.DOKill();
+            body.transform.DOKill();
+            barSprite.DOKill();
+            bodySprite.DOKill();
 
             barSprite.enabled = false;
             bodySprite.enabled = false;

@@ -32,9 +32,12 @@ namespace SYVOLIX.Player
 
         private void OnEnable()
         {
-            // Subscribes on every enable with no matching unsubscribe, so re-enabling this object
-            // adds another handler.
             GameManager.OnGoldAcquired += PlayEffect;
+        }
+
+        private void OnDisable()
+        {
+            GameManager.OnGoldAcquired -= PlayEffect;
         }
 
         void PlayEffect()

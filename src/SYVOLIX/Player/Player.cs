@@ -113,10 +113,6 @@ namespace SYVOLIX.Player
             sidewardProbs.Add(1f);
         }
 
-        /// <summary>
-        /// Handlers are added on every enable and never removed, so re-enabling the object
-        /// subscribes them again.
-        /// </summary>
         void OnEnable()
         {
             PanelGift.GiftPanelOpened += EnableGiftComps;
@@ -143,6 +139,31 @@ namespace SYVOLIX.Player
             GameManager.FlickerCharacter += FlickerCharacter;
             GameManager.UpscaleGravity += UpscaleGravity;
             GameManager.ReverseDirection += ReverseDirection;
+        }
+
+        void OnDisable()
+        {
+            PanelGift.GiftPanelOpened -= EnableGiftComps;
+            PanelGift.GiftPanelClosed -= DisableGiftComps;
+            PanelGift.GiftPanelOpened -= ResetGiftTouchCount;
+            PanelGift.GiftAdFinished -= ResetGiftTouchCount;
+            TouchButton.OnTouchedGift -= JitterCharacter;
+            TouchButton.OnTouchedGift -= RotateInteractive;
+            TouchButton.OnTouchedGift -= GenGiftTouchEffects;
+            TouchButton.OnTouchedGift -= PlayTouchSfx;
+            TouchButton.OnTouched -= RotateInteractive;
+            TouchButton.OnTouched -= GenTouchEffects;
+            TouchButton.OnTouched -= PlayTouchSfx;
+
+            GameManager.InitGame -= InitPlayerComps;
+            GameManager.OnGameStarted -= DynamizeAvatarType;
+            GameManager.OnGameEnded -= KillCharacter;
+
+            GameManager.UpscaleCharacter -= UpscaleCharacter;
+            GameManager.DownscaleCharacter -= DownscaleCharacter;
+            GameManager.FlickerCharacter -= FlickerCharacter;
+            GameManager.UpscaleGravity -= UpscaleGravity;
+            GameManager.ReverseDirection -= ReverseDirection;
         }
 
         void InitPlayerComps()
@@ -421,9 +442,10 @@ namespace SYVOLIX.Player
 
             if (isXMoving)
             {
-                // Kills the running move before appending. Appending to a killed Sequence is a
-                // DOTween matter and is not handled here.
+                // Kills the running move, then appends to a new sequence, since a sequence that has
+                // started or been killed takes no more parts.
                 xMovSeq.Kill();
+                xMovSeq = DOTween.Sequence();
                 xMovSeq.Append(transform.DOLocalMoveX(xPos, xMoveSpeed).SetEase(Ease.OutQuint)).OnComplete(
                     () => {
                         isXMoving = false;
@@ -433,6 +455,7 @@ namespace SYVOLIX.Player
             else
             {
                 isXMoving = true;
+                xMovSeq = DOTween.Sequence();
                 xMovSeq.Append(transform.DOLocalMoveX(xPos, xMoveSpeed).SetEase(Ease.OutQuint)).OnComplete(
                     () => {
                         isXMoving = false;

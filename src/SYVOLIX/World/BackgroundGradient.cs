@@ -1,8 +1,9 @@
 /*
  * Cycles the sprite's color through the configured gradients for as long as a game is Playing. The
  * start event queues a two-second gradient tween followed by a two-second fade to the next
- * gradient's first color key. Its completion queues the next step, and the end event kills the
- * sequence.
+ * gradient's first color key, each step in a new sequence, since a sequence that has started or
+ * been killed takes no more parts. Its completion queues the next step, and the end event kills
+ * the sequence.
  */
 using UnityEngine;
 using DG.Tweening;
@@ -59,6 +60,8 @@ namespace SYVOLIX.World
             if (count > gradients.Length - 2) {
                 count = 0;
             }
+            seq.Kill ();
+            seq = DOTween.Sequence ();
             seq.Append (sprite.DOGradientColor (gradients [count++], 2).Append (sprite.DOColor (gradients [count].colorKeys [0].color, 2))
             .OnComplete (
                 delegate {
