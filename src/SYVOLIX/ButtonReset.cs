@@ -16,7 +16,7 @@ namespace SYVOLIX
             }
 
             // This value is wiped again by DeleteAll a few lines below.
-            PlayerPrefs.SetInt(CommonKey.AuthMethod, 1);
+            PlayerPrefs.SetInt(CommonKey.AuthMethod, (int)AuthMethod.Anonymous);
             PlayerPrefs.Save();
 
             UserData.MakeNewData();

@@ -45,9 +45,9 @@ namespace SYVOLIX {
                     var log = "Username: " + Social.localUser.userName +
                         "\nUser ID: " + Social.localUser.id +
                         "\nIsUnderage: " + Social.localUser.underage;
-                    // Stores 2 as the sign-in method after a successful sign-in; failures leave
-                    // the stored value unchanged.
-                    PlayerPrefs.SetInt(CommonKey.AuthMethod, 2);
+                    // Stores Google as the sign-in method after a successful sign-in; failures
+                    // leave the stored value unchanged.
+                    PlayerPrefs.SetInt(CommonKey.AuthMethod, (int)AuthMethod.Google);
                     PlayerPrefs.Save();
                     
                 }
@@ -72,7 +72,7 @@ namespace SYVOLIX {
                         loadingPanel.SetActive(false);
                         return;
                     }
-                    PlayerPrefs.SetInt(CommonKey.AuthMethod, 2);
+                    PlayerPrefs.SetInt(CommonKey.AuthMethod, (int)AuthMethod.Google);
                     PlayerPrefs.Save();
                     AchvManager.instance.RaiseSyncAchv();
 
@@ -107,7 +107,7 @@ namespace SYVOLIX {
                         loadingPanel.SetActive(false);
                         return;
                     }
-                    PlayerPrefs.SetInt(CommonKey.AuthMethod, 2);
+                    PlayerPrefs.SetInt(CommonKey.AuthMethod, (int)AuthMethod.Google);
                     PlayerPrefs.Save();
                     AchvManager.instance.RaiseSyncAchv();
                     loadingPanel.SetActive(false);

@@ -172,7 +172,7 @@ namespace SYVOLIX.Player
             GetComponent<Animator>().enabled = true;
             if (avatarSprite != null)
             {
-                avatarSprite.color = new Color32(255, 255, 255, 255);
+                avatarSprite.color = avatarOriColor;
             }
             
             touchCircle.GetComponent<ParticleSystem>().Stop();
