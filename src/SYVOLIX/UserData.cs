@@ -34,9 +34,9 @@ namespace SYVOLIX {
             PlayerPrefs.SetInt(CommonKey.GiftReceivedCount, 0);
             PlayerPrefs.Save();
 
-            data[UserKey.HighScore] = BitConverter.GetBytes((int)0);
+            data[UserKey.HighScore] = BitConverter.GetBytes(0);
 
-            data[UserKey.GoldBalance] = BitConverter.GetBytes((int)0);
+            data[UserKey.GoldBalance] = BitConverter.GetBytes(0);
             Dictionary<int, bool> avatars = new Dictionary<int, bool>();
             Dictionary<int, int> viActivated = new Dictionary<int, int>();
 

@@ -57,38 +57,38 @@ namespace SYVOLIX.Interaction
             // fireworks start at StandardPoolingAmount.
             for(var i = 0; i < 3; i++)
             {
-                GameObject obj = (GameObject)Instantiate(beamEffect, transform);
+                GameObject obj = Instantiate(beamEffect, transform);
                 obj.SetActive(false);
                 beamPool.Add(obj);
             }
             for (var i = 0; i < 3; i++)
             {
-                GameObject obj = (GameObject)Instantiate(colHit, transform);
+                GameObject obj = Instantiate(colHit, transform);
                 obj.SetActive(false);
                 hitPool.Add(obj);
 
             }
             for (var i = 0; i < 3; i++)
             {
-                GameObject obj = (GameObject)Instantiate(colPop, transform);
+                GameObject obj = Instantiate(colPop, transform);
                 obj.SetActive(false);
                 colPopPool.Add(obj);
             }
             for (var i = 0; i < 3; i++)
             {
-                GameObject obj = (GameObject)Instantiate(colBar, transform);
+                GameObject obj = Instantiate(colBar, transform);
                 obj.SetActive(false);
                 colBarPool.Add(obj);
             }
             for (var i = 0; i < StandardPoolingAmount; i++)
             {
-                GameObject obj = (GameObject)Instantiate(touchRipple, transform);
+                GameObject obj = Instantiate(touchRipple, transform);
                 obj.SetActive(false);
                 touchRipplePool.Add(obj);
             }
             for (var i = 0; i < StandardPoolingAmount; i++)
             {
-                GameObject obj = (GameObject)Instantiate(firework, transform);
+                GameObject obj = Instantiate(firework, transform);
                 obj.SetActive(false);
                 fireworkPool.Add(obj);
             }
@@ -109,7 +109,7 @@ namespace SYVOLIX.Interaction
             }
             if(willGrow)
             {
-                GameObject obj = (GameObject)Instantiate(beamEffect, transform);
+                GameObject obj = Instantiate(beamEffect, transform);
                 beamPool.Add(obj);
                 return obj;
             }
@@ -126,7 +126,7 @@ namespace SYVOLIX.Interaction
             }
             if (willGrow)
             {
-                GameObject obj = (GameObject)Instantiate(colHit, transform);
+                GameObject obj = Instantiate(colHit, transform);
                 hitPool.Add(obj);
                 return obj;
             }
@@ -143,7 +143,7 @@ namespace SYVOLIX.Interaction
             }
             if (willGrow)
             {
-                GameObject obj = (GameObject)Instantiate(colPop, transform);
+                GameObject obj = Instantiate(colPop, transform);
                 colPopPool.Add(obj);
                 return obj;
             }
@@ -160,7 +160,7 @@ namespace SYVOLIX.Interaction
             }
             if (willGrow)
             {
-                GameObject obj = (GameObject)Instantiate(colBar, transform);
+                GameObject obj = Instantiate(colBar, transform);
                 colBarPool.Add(obj);
                 return obj;
             }
@@ -178,7 +178,7 @@ namespace SYVOLIX.Interaction
             }
             if (willGrow)
             {
-                GameObject obj = (GameObject)Instantiate(touchRipple, transform);
+                GameObject obj = Instantiate(touchRipple, transform);
                 touchRipplePool.Add(obj);
                 return obj;
             }

@@ -59,7 +59,7 @@ namespace SYVOLIX.World
             do {
                 // GetRandomItem returns a whole index as a float, and flooring turns it back into
                 // an int.
-                newIdx = (int)Mathf.FloorToInt(Picker.GetRandomItem(worlds.Length));
+                newIdx = Mathf.FloorToInt(Picker.GetRandomItem(worlds.Length));
                 // With a single theme, the repeat is accepted; otherwise the loop would never end.
                 if (worlds.Length == 1) {
                     break;
@@ -78,7 +78,7 @@ namespace SYVOLIX.World
         {
             int newIdx = 0;
             do {
-                newIdx = (int)Mathf.FloorToInt(Picker.GetRandomItem(worlds.Length));
+                newIdx = Mathf.FloorToInt(Picker.GetRandomItem(worlds.Length));
                 if (worlds.Length == 1) {
                     break;
                 }
