@@ -32,9 +32,6 @@ namespace GooglePlayGames
 
         public ILocalUser localUser => this;
         public bool authenticated => signedIn;
-        public string userName => signedIn ? "Player" : "";
-        public string id => signedIn ? "local-player" : "";
-        public bool underage => false;
 
         public void Authenticate(Action<bool> callback)
         {

@@ -11,9 +11,6 @@ namespace UnityEngine.SocialPlatforms
     {
         void Authenticate(Action<bool> callback);
         bool authenticated { get; }
-        string userName { get; }
-        string id { get; }
-        bool underage { get; }
     }
 
     public interface ISocialPlatform
@@ -28,9 +25,6 @@ namespace UnityEngine.SocialPlatforms
         public ILocalUser localUser => this;
         public void Authenticate(Action<bool> callback) => callback(false);
         public bool authenticated => false;
-        public string userName => "";
-        public string id => "";
-        public bool underage => false;
         public void ReportScore(long score, string board, Action<bool> callback) => callback(false);
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback(false);
     }

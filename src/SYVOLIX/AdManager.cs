@@ -143,20 +143,17 @@ namespace SYVOLIX
             {
                 // The stored string is the Int64 from DateTime.ToBinary, which keeps the
                 // DateTimeKind of the local time across the round trip.
-                Int64 temp = Convert.ToInt64(PlayerPrefs.GetString(CommonKey.VidAvtRemainingTime));
-                vidAvtRemainingTime = DateTime.FromBinary(temp);
+                vidAvtRemainingTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(CommonKey.VidAvtRemainingTime)));
             }
 
             if (PlayerPrefs.HasKey(CommonKey.GoldAdRemainingTime))
             {
-                Int64 temp = Convert.ToInt64(PlayerPrefs.GetString(CommonKey.GoldAdRemainingTime));
-                goldAdRemainingTime = DateTime.FromBinary(temp);
+                goldAdRemainingTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(CommonKey.GoldAdRemainingTime)));
             }
 
             if (PlayerPrefs.HasKey(CommonKey.GiftRemainingTime))
             {
-                Int64 temp = Convert.ToInt64(PlayerPrefs.GetString(CommonKey.GiftRemainingTime));
-                giftRemainingTime = DateTime.FromBinary(temp);
+                giftRemainingTime = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(CommonKey.GiftRemainingTime)));
             }
             // 광고 횟수 기반 보상 처리 끝 ------------------
         }

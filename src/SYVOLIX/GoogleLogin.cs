@@ -42,9 +42,6 @@ namespace SYVOLIX {
                 }
                 else
                 {
-                    var log = "Username: " + Social.localUser.userName +
-                        "\nUser ID: " + Social.localUser.id +
-                        "\nIsUnderage: " + Social.localUser.underage;
                     // Stores Google as the sign-in method after a successful sign-in; failures
                     // leave the stored value unchanged.
                     PlayerPrefs.SetInt(CommonKey.AuthMethod, (int)AuthMethod.Google);

@@ -71,8 +71,7 @@ namespace SYVOLIX.GUI
             {
                 // The expiry is stored as the string form of DateTime.ToBinary, so it is parsed
                 // back to a long before FromBinary.
-                long tR = Convert.ToInt64(PlayerPrefs.GetString(CommonKey.GoldAdRemainingTime));
-                timeRemaining = DateTime.FromBinary(tR);
+                timeRemaining = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(CommonKey.GoldAdRemainingTime)));
 
                 // The lock has already run out while the page was hidden, so the button is
                 // restored and listeners are told at once instead of waiting for the countdown.
@@ -162,8 +161,7 @@ namespace SYVOLIX.GUI
                 {
                     // Formats the span through a DateTime of the same ticks, so "HH" wraps at 24
                     // hours; a 25-hour wait shows as 01:00:00.
-                    string strDayDiff = new DateTime(timeDiff.Ticks).ToString("HH:mm:ss");
-                    timer.text = strDayDiff;
+                    timer.text = new DateTime(timeDiff.Ticks).ToString("HH:mm:ss");
                 }
                 else
                 {

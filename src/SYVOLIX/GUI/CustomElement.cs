@@ -88,9 +88,8 @@ namespace SYVOLIX.GUI
 
         private void Start()
         {
-            Dictionary<int, AvatarData> dict = AvatarContainer.instance.AvatarDict;
             // Throws if the serialized index has no entry in the avatar dictionary.
-            AvatarData data = dict[index];
+            AvatarData data = AvatarContainer.instance.AvatarDict[index];
             imageComponent.sprite = data.Sprite;
             switch (data.Type)
             {

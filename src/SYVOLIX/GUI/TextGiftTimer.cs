@@ -51,8 +51,7 @@ namespace SYVOLIX.GUI
             {
                 // The key holds DateTime.ToBinary output stored as a string, so it is parsed back
                 // to a long before being rebuilt.
-                var temp = System.Convert.ToInt64(PlayerPrefs.GetString(CommonKey.GiftRemainingTime));
-                timeRemaining = System.DateTime.FromBinary(temp);
+                timeRemaining = System.DateTime.FromBinary(System.Convert.ToInt64(PlayerPrefs.GetString(CommonKey.GiftRemainingTime)));
                 if (System.DateTime.Now >= timeRemaining) {
                     button.interactable = true;
                     trigger.enabled = true;
@@ -106,8 +105,7 @@ namespace SYVOLIX.GUI
                 // wraps, e.g. 25h 3m shows as 01:03:00.
                 if (timeDiff > System.TimeSpan.Zero)
                 {
-                    var temp = new System.DateTime(timeDiff.Ticks).ToString("HH:mm:ss");
-                    timer.text = $"{temp}";
+                    timer.text = new System.DateTime(timeDiff.Ticks).ToString("HH:mm:ss");
                 }
                 else {
                     isLimitTimeRemaining = false;

@@ -38,8 +38,7 @@ namespace SYVOLIX.Interaction
             // whenever rotations is non-empty.
             if (count <= rotations.Length - 1)
             {
-                var tempVec = new Vector3(0, 0, rotations[count++]);
-                transform.DORotate(tempVec, duration);
+                transform.DORotate(new Vector3(0, 0, rotations[count++]), duration);
                 if (count > maxCount)
                     count = 0;
             }
