@@ -8,7 +8,7 @@ namespace SYVOLIX
 {
     public class GameManager : Singleton<GameManager>
     {
-        public delegate void ChallengeEvent(bool value, string del);      
+        public delegate void ChallengeEvent(bool value, string eventName);      
         public static event ChallengeEvent UpscaleCharacter;      
         public static event ChallengeEvent DownscaleCharacter;        
         public static event ChallengeEvent FlickerCharacter;       
@@ -58,12 +58,12 @@ namespace SYVOLIX
         {
             // Each entry reads its static event when it is raised, so handlers subscribed after
             // this point are reached too, and an event with no subscribers does nothing.
-            events.Add((value, del) => UpscaleCharacter?.Invoke(value, del));
-            events.Add((value, del) => DownscaleCharacter?.Invoke(value, del));
-            events.Add((value, del) => FlickerCharacter?.Invoke(value, del));
-            events.Add((value, del) => UpscaleGravity?.Invoke(value, del));
-            events.Add((value, del) => ReverseCamera?.Invoke(value, del));
-            events.Add((value, del) => ReverseDirection?.Invoke(value, del));
+            events.Add((value, eventName) => UpscaleCharacter?.Invoke(value, eventName));
+            events.Add((value, eventName) => DownscaleCharacter?.Invoke(value, eventName));
+            events.Add((value, eventName) => FlickerCharacter?.Invoke(value, eventName));
+            events.Add((value, eventName) => UpscaleGravity?.Invoke(value, eventName));
+            events.Add((value, eventName) => ReverseCamera?.Invoke(value, eventName));
+            events.Add((value, eventName) => ReverseDirection?.Invoke(value, eventName));
             
             // Must stay in the same order as the events list, since DoChallenging picks one index
             // for both lists.

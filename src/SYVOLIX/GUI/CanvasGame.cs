@@ -107,7 +107,7 @@ namespace SYVOLIX.GUI
         /// Only Challenge mode shows alerts; in other modes both the show and hide events are
         /// skipped.
         /// </summary>
-        private void SetAlertImage(bool value, string del)
+        private void SetAlertImage(bool value, string eventName)
         {
             if (GameManager.instance.GameMode == GameMode.Challenge)
             {
@@ -120,7 +120,7 @@ namespace SYVOLIX.GUI
 
                     // The event name picks the sprite. An unknown name keeps the last sprite but
                     // still raises EnableAlert.
-                    switch (del)
+                    switch (eventName)
                     {
                         case "UpscaleCharacter":
                             alertImage.sprite = upscaleCharacter;

@@ -46,7 +46,7 @@ namespace SYVOLIX.Interaction
             ShakeCamera(false, null);
         }
 
-        private void ShakeCamera(bool value, string del)
+        private void ShakeCamera(bool value, string eventName)
         {
             if (value)
             {

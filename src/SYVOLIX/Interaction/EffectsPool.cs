@@ -189,7 +189,7 @@ namespace SYVOLIX.Interaction
         /// When true, places every idle firework at x = 0 and activates it. When false, deactivates
         /// every active one.
         /// </summary>
-        private void ScatterFireworks(bool value, string del)
+        private void ScatterFireworks(bool value, string eventName)
         {
             if (value)
             {

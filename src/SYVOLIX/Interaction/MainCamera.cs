@@ -55,7 +55,7 @@ namespace SYVOLIX.Interaction
         {
             ReverseCamera(false, null);
         }
-        private void ReverseCamera(bool value, string del)
+        private void ReverseCamera(bool value, string eventName)
         {
             if (value)
             {

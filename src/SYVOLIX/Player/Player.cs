@@ -553,7 +553,7 @@ namespace SYVOLIX.Player
         /// Challenges
         /// </summary>
         /// <param name="value"></param>
-        void ReverseDirection(bool value, string del)
+        void ReverseDirection(bool value, string eventName)
         {
             if (value)
             {
@@ -565,7 +565,7 @@ namespace SYVOLIX.Player
             }
         }
 
-        void UpscaleCharacter(bool value , string del)
+        void UpscaleCharacter(bool value , string eventName)
         {
             if (value)
             {     
@@ -581,7 +581,7 @@ namespace SYVOLIX.Player
             }
         }
 
-        void DownscaleCharacter(bool value , string del)
+        void DownscaleCharacter(bool value , string eventName)
         {
             if (value)
             {     
@@ -595,7 +595,7 @@ namespace SYVOLIX.Player
             }
         }
 
-        void UpscaleGravity(bool value, string del)
+        void UpscaleGravity(bool value, string eventName)
         {
             if (value)
             {
@@ -627,7 +627,7 @@ namespace SYVOLIX.Player
             }      
         }
 
-        void FlickerCharacter(bool value, string del)
+        void FlickerCharacter(bool value, string eventName)
         {
             Color tpColor = new Color(avatarOriColor.r, avatarOriColor.g, avatarOriColor.b, 0);
             if (value)
