@@ -24,14 +24,14 @@ public class BinarySerializer
     public static T Deserialize<T>(byte[] data) where T : ISerializable
     {
         MemoryStream ms = new MemoryStream();
-        BinaryFormatter ins = new BinaryFormatter();
+        BinaryFormatter bf = new BinaryFormatter();
         // Deserialization only resolves types that the binder accepts; any other type throws a
         // SerializationException.
-        ins.Binder = new RestrictedBinder(typeof(BinarySerializer).Assembly);
+        bf.Binder = new RestrictedBinder(typeof(BinarySerializer).Assembly);
         ms.Write( data , 0 , data.Length );
         ms.Position = 0;
         ms.Seek( 0 , SeekOrigin.Begin );
-        T final = (T) ins.Deserialize(ms);
+        T final = (T) bf.Deserialize(ms);
         ms.Close();
 
         return final;

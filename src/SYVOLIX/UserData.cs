@@ -19,7 +19,7 @@ namespace SYVOLIX {
             set { data = value; }
         }
 
-        private static byte[] compressedBytes;
+        private static byte[] serializedBytes;
         private static bool isInitializing = false;
 
         public static void MakeNewData() {
@@ -38,7 +38,7 @@ namespace SYVOLIX {
 
             data[UserKey.GoldBalance] = BitConverter.GetBytes(0);
             Dictionary<int, bool> avatars = new Dictionary<int, bool>();
-            Dictionary<int, int> viActivated = new Dictionary<int, int>();
+            Dictionary<int, int> videoAvatarDict = new Dictionary<int, int>();
 
             // Loops over Indices.Count but reads Avatars by position, so both lists must be at
             // least this long and in the same order.
@@ -58,12 +58,12 @@ namespace SYVOLIX {
                 {
                     // Video-unlocked avatars start with their RequiredValue as the remaining
                     // count.
-                    viActivated.Add(AvatarContainer.instance.Avatars[i].Index, AvatarContainer.instance.Avatars[i].RequiredValue);
+                    videoAvatarDict.Add(AvatarContainer.instance.Avatars[i].Index, AvatarContainer.instance.Avatars[i].RequiredValue);
                 }
             }
             
             data[UserKey.Avatars] = BinarySerializer.Serialize<Dictionary<int, bool>>(avatars);
-            data[UserKey.VideoAvatarCount] = BinarySerializer.Serialize<Dictionary<int, int>>(viActivated);
+            data[UserKey.VideoAvatarCount] = BinarySerializer.Serialize<Dictionary<int, int>>(videoAvatarDict);
             
             WriteData();
         }
@@ -81,11 +81,11 @@ namespace SYVOLIX {
             {
                 data[UserKey.TimeSpan] = BitConverter.GetBytes(elapsedSpan.TotalSeconds);
             
-                compressedBytes = BinarySerializer.Serialize<Dictionary<UserKey, byte[]>>(data);
+                serializedBytes = BinarySerializer.Serialize<Dictionary<UserKey, byte[]>>(data);
                 
                 // persistentDataPath has no trailing separator, so the file sits beside that
                 // folder with the name appended, not inside it.
-                File.WriteAllBytes(Application.persistentDataPath + dataFileName, compressedBytes);
+                File.WriteAllBytes(Application.persistentDataPath + dataFileName, serializedBytes);
             }
             return data;
         }
@@ -93,12 +93,12 @@ namespace SYVOLIX {
         public static Dictionary<UserKey, byte[]> ReadData() {
             if (IsDataFileExists() == true ) {
 
-                compressedBytes = File.ReadAllBytes(Application.persistentDataPath + dataFileName);
+                serializedBytes = File.ReadAllBytes(Application.persistentDataPath + dataFileName);
                 // An empty file counts as missing and is replaced by fresh data rather than
                 // deserialized.
-                if (compressedBytes.Length > 0)
+                if (serializedBytes.Length > 0)
                 {
-                    data = BinarySerializer.Deserialize<Dictionary<UserKey, byte[]>>(compressedBytes);
+                    data = BinarySerializer.Deserialize<Dictionary<UserKey, byte[]>>(serializedBytes);
                     return data;
                 }
                 else

@@ -260,17 +260,17 @@ namespace SYVOLIX.Player
             rigid.AddForce(Vector3.up * upwardForce, ForceMode2D.Impulse);    
 
             float sideProb = (int)Picker.GetRandomItem(sidewardProbs);
-            int[] multipliersZeroState;
+            int[] multipliers;
             
             // This array is only used in the curXPos == 0 left branch; the other branches build
             // their own.
             if (curXPos == 0)
             {
-                multipliersZeroState = new int[2] {-2, -1};
+                multipliers = new int[2] {-2, -1};
             }
             else
             {
-                multipliersZeroState = new int[3] {-3, -2, -1};
+                multipliers = new int[3] {-3, -2, -1};
             }
 
 
@@ -280,7 +280,7 @@ namespace SYVOLIX.Player
                 // From centre, 0 goes left and anything else goes right, by one or two lanes.
                 if (sideProb == 0)
                 {
-                    multiplier = multipliersZeroState[Mathf.FloorToInt(Picker.GetRandomItem(multipliersZeroState.Length))];
+                    multiplier = multipliers[Mathf.FloorToInt(Picker.GetRandomItem(multipliers.Length))];
                     if (multiplier == -2)
                     {
                         xPos = -2.2f;
@@ -298,8 +298,8 @@ namespace SYVOLIX.Player
                 }           
                 else
                 {
-                    multipliersZeroState = new int[2] {2, 1};
-                    multiplier = multipliersZeroState[(Mathf.FloorToInt(Picker.GetRandomItem(multipliersZeroState.Length)))];
+                    multipliers = new int[2] {2, 1};
+                    multiplier = multipliers[(Mathf.FloorToInt(Picker.GetRandomItem(multipliers.Length)))];
                     if (multiplier == 2)
                     {
                         xPos = 2.2f;
@@ -327,8 +327,8 @@ namespace SYVOLIX.Player
                 }
                 else
                 {
-                    multipliersZeroState = new int[3] {1, 2, 3};
-                    multiplier = multipliersZeroState[Mathf.FloorToInt(Picker.GetRandomItem(multipliersZeroState.Length))];
+                    multipliers = new int[3] {1, 2, 3};
+                    multiplier = multipliers[Mathf.FloorToInt(Picker.GetRandomItem(multipliers.Length))];
                     if (multiplier == 1)
                     {
                         xPos = 0f;
@@ -354,8 +354,8 @@ namespace SYVOLIX.Player
             {
                 if (sideProb == 0)
                 {
-                    multipliersZeroState = new int[3] {-3, -2, -1};
-                    multiplier = multipliersZeroState[Mathf.FloorToInt(Picker.GetRandomItem(multipliersZeroState.Length))];
+                    multipliers = new int[3] {-3, -2, -1};
+                    multiplier = multipliers[Mathf.FloorToInt(Picker.GetRandomItem(multipliers.Length))];
                     if (multiplier == -3)             
                     {
                         xPos = -2.2f;
@@ -387,8 +387,8 @@ namespace SYVOLIX.Player
             {            
                 // The wall lanes ±2 always step back inward by one to three lanes, so the player
                 // never stays on an edge.
-                multipliersZeroState = new int[3] {1, 2, 3};
-                multiplier = multipliersZeroState[Mathf.FloorToInt(Picker.GetRandomItem(multipliersZeroState.Length))];
+                multipliers = new int[3] {1, 2, 3};
+                multiplier = multipliers[Mathf.FloorToInt(Picker.GetRandomItem(multipliers.Length))];
                 if (multiplier == 1)
                 {
                     xPos = -1.1f;
@@ -411,8 +411,8 @@ namespace SYVOLIX.Player
             }
             else if (curXPos == 2)
             {           
-                multipliersZeroState = new int[3] {-1, -2, -3};
-                multiplier = multipliersZeroState[(Mathf.FloorToInt(Picker.GetRandomItem(multipliersZeroState.Length)))];
+                multipliers = new int[3] {-1, -2, -3};
+                multiplier = multipliers[(Mathf.FloorToInt(Picker.GetRandomItem(multipliers.Length)))];
                 if (multiplier == -1)
                 {
                     xPos = 1.1f;

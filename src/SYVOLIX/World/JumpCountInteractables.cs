@@ -87,7 +87,7 @@ namespace SYVOLIX.World
         {
             // Score parity picks the direction: a score of 4 moves objects 0 and 2 down and
             // objects 1 and 3 up.
-            float idx = Singleton<GameManager>.instance.Score;
+            float score = Singleton<GameManager>.instance.Score;
             if (spriteChanging) {
                 return;
             }
@@ -98,7 +98,7 @@ namespace SYVOLIX.World
                 // index 3 clears it, so object order matters.
                 for (int i = 0; i < objects.Length; i++) {
                     if (i == 0) {
-                        if (idx % 2 == 0) {
+                        if (score % 2 == 0) {
                             // After a drop, object 0 is already at rest, so its even-score step
                             // down is skipped.
                             if (evenReset) {
@@ -113,7 +113,7 @@ namespace SYVOLIX.World
                             }
                         }
                     } else if (i == 2) {
-                        if (idx % 2 == 0) {
+                        if (score % 2 == 0) {
                             if (evenReset) {
                                 evenReset = false;
                             } else {
@@ -128,24 +128,24 @@ namespace SYVOLIX.World
                             }
                         }
                     } else if (i == 1) {
-                        if (idx % 2 == 0) {
+                        if (score % 2 == 0) {
                             objects [i].transform.DOLocalMoveY (objects [i].transform.position.y + delta, speed);
                         } else {
                             // At score 1, objects 1 and 3 are still at rest from the start, so
                             // they have nothing to sink from.
-                            if (idx == 1 || oddReset) {
+                            if (score == 1 || oddReset) {
                                 continue;
                             }
                             objects [i].transform.DOLocalMoveY (objects [i].transform.position.y - delta, speed);
                         }
                     } else if (i == 3) {
-                        if (idx % 2 == 0) {
+                        if (score % 2 == 0) {
                             if (oddReset) {
                                 oddReset = false;
                             }
                             objects [i].transform.DOLocalMoveY (objects [i].transform.position.y + delta, speed);
                         } else {
-                            if (idx == 1 || oddReset) {
+                            if (score == 1 || oddReset) {
                                 oddReset = false;
                                 continue;
                             }
