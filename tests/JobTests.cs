@@ -9,7 +9,7 @@ public class JobTests
         BitConverter.ToInt32(BinarySerializer.Deserialize<Dictionary<UserKey, byte[]>>(File.ReadAllBytes(game.DataPath + "d"))[key], 0);
 
     [Fact]
-    public void Job01_FirstLaunchMakesDataAndALaterLaunchReadsItBack()
+    public void FirstLaunchMakesDataAndALaterLaunchReadsItBack()
     {
         using var game = new Launch();
         var first = game.Play("look, back, start, test, " + Times(5, "land") + ", test, land, wait 4", lang: "ko_KR.UTF-8");
@@ -26,7 +26,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_UprightLandingsScoreTapsTurnAndATiltedLandingEndsTheRound()
+    public void UprightLandingsScoreTapsTurnAndATiltedLandingEndsTheRound()
     {
         using var game = new Launch();
         var s = Status(game.Play("back, start, land, tap, tap, tap, tap, land, wait 4, retry, test, start, land, land"));
@@ -45,7 +45,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_EveryFifthPointGivesOneGold()
+    public void EveryFifthPointGivesOneGold()
     {
         using var game = new Launch();
         var s = Status(game.Play("back, start, test, " + Times(10, "land")));
@@ -56,7 +56,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_AvatarsArePutOnBoughtWithGoldOrUnlockedByAdsThenRest()
+    public void AvatarsArePutOnBoughtWithGoldOrUnlockedByAdsThenRest()
     {
         using var game = new Launch();
         var output = game.Play("back, gift, start, " + Times(11, "smash") + ", gift-back, open custom, avatar 3, avatar 2, "
@@ -73,7 +73,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_TheFirstDeathUnlocksItsAvatarAndIsReportedAtALaterSignIn()
+    public void TheFirstDeathUnlocksItsAvatarAndIsReportedAtALaterSignIn()
     {
         using var game = new Launch();
         var output = game.Play("back, start, land, land, wait 2, look, wait 2, retry, open custom, look, back, leaderboard");
@@ -83,7 +83,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_SmashingTheGiftGivesGoldAndAnAdGivesAnotherGo()
+    public void SmashingTheGiftGivesGoldAndAnAdGivesAnotherGo()
     {
         using var game = new Launch();
         var output = game.Play("back, gift, start, " + Times(11, "smash") + ", look, gift-ad, " + Times(11, "smash") + ", gift-back, gift, look");
@@ -99,7 +99,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job07_TheGoldAdPaysEightTimesThenCountsDownADay()
+    public void TheGoldAdPaysEightTimesThenCountsDownADay()
     {
         using var game = new Launch();
         var output = game.Play("back, open iap, " + Times(9, "gold-ad") + ", look");
@@ -111,7 +111,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_TheShopGoesToTheStoreWhichAnswersUnpaid()
+    public void TheShopGoesToTheStoreWhichAnswersUnpaid()
     {
         using var game = new Launch();
         var output = game.Play("back, open iap, buy gold-a, buy gold-b, buy gold-c, buy remove-ad");
@@ -121,7 +121,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_BannersAtSetUpAndEndAndAnInterstitialFromTheThirdPlay()
+    public void BannersAtSetUpAndEndAndAnInterstitialFromTheThirdPlay()
     {
         using var game = new Launch();
         var output = game.Play("back, " + Times(3, "start, land, land, wait 4, retry"));
@@ -132,7 +132,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_PlayGamesSignsInReportsAndSignsInByItselfLater()
+    public void PlayGamesSignsInReportsAndSignsInByItselfLater()
     {
         using var game = new Launch();
         var output = game.Play("back, leaderboard, achievements, start, land, land, wait 2");
@@ -146,7 +146,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_TheVolumeButtonMutesAndUnmutesAndIsKept()
+    public void TheVolumeButtonMutesAndUnmutesAndIsKept()
     {
         using var game = new Launch();
         game.Play("volume");
@@ -156,7 +156,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_PagesOpenAndCloseAndEscapeQuitsOnTheMainPage()
+    public void PagesOpenAndCloseAndEscapeQuitsOnTheMainPage()
     {
         using var game = new Launch();
         var s = Status(game.Play("back, open custom, back, open iap, back, open credits, escape, open instruction, back, start, open iap, escape"));
@@ -171,7 +171,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_ResetWipesTheDataAndQuitsAsTheResetOptionDoesAtLaunch()
+    public void ResetWipesTheDataAndQuitsAsTheResetOptionDoesAtLaunch()
     {
         using var game = new Launch();
         var output = game.Play("back, gift, start, " + Times(11, "smash") + ", gift-back, reset, look");
@@ -188,7 +188,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job14_RateUsOpensTheStorePage()
+    public void RateUsOpensTheStorePage()
     {
         using var game = new Launch();
         Assert.Contains("[link] opened https://play.google.com/store/apps/details?id=", game.Play("rate"));

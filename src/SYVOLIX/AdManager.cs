@@ -34,7 +34,7 @@ namespace SYVOLIX
         private bool isAdFinished;  // 광고를 완전히 시청했음
         private bool isAdCanceled;  // 광고 시청을 중간 취소했음
 
-        // 광고 횟수 기반 보상 ④
+        // 광고 횟수 기반 보상
         private int vidAvtCount;
         private int goldAdCount;
         private int giftCount;
