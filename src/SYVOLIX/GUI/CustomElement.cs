@@ -1,6 +1,5 @@
 using SYVOLIX.Interaction;
 using SYVOLIX.Player;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
